@@ -1,0 +1,39 @@
+using System;
+using System.Xml.Serialization;
+using Dranetia.SecurityExpert.VideoXpertEventMapper.Utils;
+
+namespace Dranetia.SecurityExpert.VideoXpertEventMapper
+{
+    /// <summary>
+    /// Persisted counterpart of EventBind, with SituationType and SituationName stored as
+    /// MappedEventType and MappedEventName.
+    /// </summary>
+    [Serializable]
+    public class EventModel
+    {
+        /// <summary>
+        /// Carries both XmlElement and XmlAttribute, and PropertyList is a complex type marked as
+        /// an attribute; XmlSerializer checks these mappings when it builds a serializer for this
+        /// type.
+        /// </summary>
+        [XmlElement("EventModel")]
+        [XmlAttribute("Id")]
+        public int Id { get; set; }
+        [XmlAttribute("ExternalEvent")]
+        public string ExternalEvent { get; set; }
+        [XmlAttribute("MappedEventType")]
+        public string MappedEventType { get; set; }
+        [XmlAttribute("MappedEventName")]
+        public string MappedEventName { get; set; }
+        [XmlAttribute("SourceDeviceId")]
+        public string SourceDeviceId { get; set; }
+        [XmlAttribute("Severity")]
+        public int Severity { get; set; }
+        [XmlAttribute("AckNeeded")]
+        public bool AckNeeded { get; set; }
+        [XmlAttribute("Notify")]
+        public bool Notify { get; set; }
+        [XmlAttribute("PropertyList")]
+        public SituationProperties PropertyList { get; set; }
+    }
+}
