@@ -3,12 +3,14 @@ using System.Windows.Input;
 using System.Linq;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Dranetia.SecurityExpert.Installer.BootstrapperUI.Utilities;
+using Dranetia.SecurityExpert.Installer.BootstrapperUI.Enums;
 using Dranetia.SecurityExpert.Installer.BootstrapperUI.Views;
 using Microsoft.Win32;
 using System.Reflection;
 using System.Net;
 using System.Configuration;
 using System.IO;
+using ErrorEventArgs = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ErrorEventArgs;
 namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
 {
     /// <summary>

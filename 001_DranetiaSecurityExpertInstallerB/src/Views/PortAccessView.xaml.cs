@@ -57,6 +57,13 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.Views
                 MessageBox.Show(ex.Message);
             }
         }
+        /// <summary>
+        /// A PasswordBox has no bindable password, so each change is handed to the view model here.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((PortAccessViewModel)DataContext).LoginPassword = txtPassword.Password;
+        }
         private void txtIpAddress_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             ValidateIP(e);
