@@ -178,7 +178,6 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
 
         private void DetectComplete(object sender, DetectCompleteEventArgs e)
         {
-            bool present = BurnInstallationState == BurnInstallationState.Present;
             if (Model.Upgrade)
             {
                 // Nothing waits for a click. The maintenance model, made here, answers the plan
@@ -189,6 +188,7 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                 return;
             }
 
+            bool present = BurnInstallationState == BurnInstallationState.Present;
             Model.Bootstrapper.Dispatcher.Invoke((Action)(() =>
             {
                 if (present)

@@ -38,16 +38,21 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         private void CacheAcquireProgress(object sender, CacheAcquireProgressEventArgs e)
         {
             _cacheProgress = e.OverallPercentage;
-            Progress = (_cacheProgress + _executeProgress) / 2;
-            if (MainWindowViewModel.Canceled)
-            {
-                e.Result = Result.Cancel;
-            }
+            Report(e);
         }
 
         private void ExecuteProgress(object sender, ExecuteProgressEventArgs e)
         {
             _executeProgress = e.OverallPercentage;
+            Report(e);
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void Report(ResultEventArgs e)
+        {
             Progress = (_cacheProgress + _executeProgress) / 2;
             if (MainWindowViewModel.Canceled)
             {
