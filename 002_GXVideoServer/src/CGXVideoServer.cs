@@ -78,6 +78,7 @@ namespace GXVideoServer
             this.serverThread.Start(this);
 
             this.CheckThread = new Thread(new ThreadStart(ConnectionCheck));
+            this.CheckThread.IsBackground = true;
             this.CheckThread.Start();
 
             this.DllVersion = CGXVideoServer.GetProductVersion();
@@ -92,6 +93,7 @@ namespace GXVideoServer
             this.serverThread.Start(this);
 
             this.CheckThread = new Thread(new ThreadStart(ConnectionCheck));
+            this.CheckThread.IsBackground = true;
             this.CheckThread.Start();
 
             this.DllVersion = CGXVideoServer.GetProductVersion();
@@ -195,11 +197,14 @@ namespace GXVideoServer
 
                 try
                 {
-                    foreach (var client in ClientList.ToList())
+                    lock (ClientList)
                     {
-                        if (!IsSocketConnected(client.Key))
+                        foreach (var client in ClientList.ToList())
                         {
-                            ClientList.Remove(client.Key);
+                            if (!IsSocketConnected(client.Key))
+                            {
+                                ClientList.Remove(client.Key);
+                            }
                         }
                     }
                 }
@@ -251,7 +256,7 @@ namespace GXVideoServer
                 if (listener != null)
                 {
                     Socket handler = listener.EndAccept(ar);
-                    ClientList.Add(handler, ClientType.None);
+                    lock (ClientList) ClientList.Add(handler, ClientType.None);
 
                     // Signal the main thread to continue.
                     allDone.Set();
@@ -264,6 +269,8 @@ namespace GXVideoServer
             }
             catch (Exception)
             {
+                // Accept the next connection all the same.
+                allDone.Set();
             }
         }
 
@@ -278,7 +285,7 @@ namespace GXVideoServer
                 {
                     handler.Close();
                     isconnected = false;
-                    ClientList.Remove(handler);
+                    lock (ClientList) ClientList.Remove(handler);
                     OnDVREvent(new CommandEventArgs(handler, TCommand.AllClear, "", "", 0, "", 0, "", "", PTZDirection.None, ClientType.None, IntPtr.Zero, 0, 0, "", 0, 0, 0, "",""));
                     return;
                 }
@@ -305,14 +312,16 @@ namespace GXVideoServer
             }
             catch (Exception)
             {
+                handler.Close();
+                lock (ClientList) ClientList.Remove(handler);
                 return;
             }
         }
 
         private void Send(Socket handler, String data)
         {
-            // Convert the string data to byte data using ASCII encoding.
-            byte[] byteData = Encoding.ASCII.GetBytes(data);
+            // Convert the string data to byte data using UTF-8, the encoding that commands are read in.
+            byte[] byteData = Encoding.UTF8.GetBytes(data);
             // Begin sending the data to the remote device.
             handler.BeginSend(byteData, 0, byteData.Length, 0, new AsyncCallback(sendCallback), handler);
         }
@@ -344,12 +353,15 @@ namespace GXVideoServer
 
         private void SetClientType(Socket handler, ClientType AppType)
         {
-            foreach (var key in ClientList.Keys)
+            lock (ClientList)
             {
-                if (key.RemoteEndPoint.ToString() == handler.RemoteEndPoint.ToString())
+                foreach (var key in ClientList.Keys)
                 {
-                    ClientList[key] = AppType;
-                    break;
+                    if (key.RemoteEndPoint.ToString() == handler.RemoteEndPoint.ToString())
+                    {
+                        ClientList[key] = AppType;
+                        break;
+                    }
                 }
             }
         }
@@ -386,7 +398,7 @@ namespace GXVideoServer
                 switch (command)
                 {
                     case TCommand.Logon:
-                        if (TokenSize < 6) return false;
+                        if (TokenSize < 7) return false;
                         nPort = Int32.Parse(strArray[2]);
                         nChannel = Int32.Parse(strArray[3]);
                         useraccount = strArray[4];
@@ -405,7 +417,7 @@ namespace GXVideoServer
                         OnDVREvent(new CommandEventArgs(handler, command, useraccount, password, nPort, DvrIpAddress, nChannel, CamShortName, CameraID, PTZDirection.None, ClientType.None, IntPtr.Zero, 0, 0, szArchive, nStartFrame, nEndFrame, nCurrentFrame, "", ""));
                         break;
                     case TCommand.GotoPTZ:
-                        if (3 > TokenSize) return false;
+                        if (4 > TokenSize) return false;
                         CamShortName = strArray[2];
                         ptzDirection = (PTZDirection)(Int32.Parse(strArray[3]));
                         if (5 < TokenSize)
@@ -507,7 +519,7 @@ namespace GXVideoServer
                         break;
 
                     case TCommand.StopLive:
-                        if (3 > TokenSize) return false;
+                        if (4 > TokenSize) return false;
                         CamShortName = strArray[2];
                         try
                         {
@@ -529,7 +541,7 @@ namespace GXVideoServer
                         
                         break;
                     case TCommand.StopArchive:
-                        if (3 > TokenSize) return false;
+                        if (4 > TokenSize) return false;
                         CamShortName = strArray[2];
                         try
                         {
@@ -1013,11 +1025,14 @@ namespace GXVideoServer
 
                 Encoding.ASCII.GetBytes(s);
 				
-                foreach (var key in ClientList.Keys)
+                lock (ClientList)
                 {
-                    if (ClientList[key] == ClientType.Service )
+                    foreach (var key in ClientList.Keys)
                     {
-                        Send(key, s);
+                        if (ClientList[key] == ClientType.Service )
+                        {
+                            Send(key, s);
+                        }
                     }
                 }
                 
@@ -1043,11 +1058,14 @@ namespace GXVideoServer
 
                 Encoding.ASCII.GetBytes(s);
 
-                foreach (var key in ClientList.Keys)
+                lock (ClientList)
                 {
-                    if (ClientList[key] == ClientType.Service )
+                    foreach (var key in ClientList.Keys)
                     {
-                        Send(key, s);
+                        if (ClientList[key] == ClientType.Service )
+                        {
+                            Send(key, s);
+                        }
                     }
                 }
                 
@@ -1068,6 +1086,7 @@ namespace GXVideoServer
                 EventLog.WriteEntry("DranetiaVideoService", "SetParentWindow : " + result.ToString(), EventLogEntryType.Error);
 
                 Marshal.GetLastWin32Error();
+                return false;
             }
             return true;
         }

@@ -92,7 +92,7 @@ namespace GXVideoServer.Tests
 
         public void Send(string wire)
         {
-            byte[] data = Encoding.ASCII.GetBytes(wire);
+            byte[] data = Encoding.UTF8.GetBytes(wire);
             tcp.GetStream().Write(data, 0, data.Length);
         }
 
@@ -113,7 +113,7 @@ namespace GXVideoServer.Tests
             {
                 int n = stream.Read(buffer, 0, buffer.Length);
                 Assert.True(n > 0, "connection closed");
-                received.Append(Encoding.ASCII.GetString(buffer, 0, n));
+                received.Append(Encoding.UTF8.GetString(buffer, 0, n));
             }
             string text = received.ToString();
             received.Clear();

@@ -97,6 +97,11 @@ namespace GXVideoServer.Tests
                     reply.Key();
                     Assert.Equal(reply.Value, client.ReadUntil(reply.Value));
                 }
+
+                // A name that a command brings in UTF-8 goes back in UTF-8.
+                var e = client.Command("12|" + Dvr + "|Kamera Süd|4660|300|200|");
+                Server.SendResultAsHandle(e.handler, e.message, e.DVRAddress, e.CameraName, e.ClientHandle, new IntPtr(20));
+                Assert.Equal("12|" + Dvr + "|Kamera Süd|4660|20|", client.ReadUntil("|20|"));
             }
         }
 
@@ -163,6 +168,24 @@ namespace GXVideoServer.Tests
                 Assert.True(Server.SendEventRaisedEx(TCommand.AlarmOnEvent, Dvr, "cam1", "7", "2026-12-14 10:00:01", "door"));
                 Assert.Equal("29|" + Dvr + "|cam1|2026-12-14 10:00:01|door|7|", service.ReadUntil("|7|"));
                 Assert.True(application.Silent(500));
+            }
+        }
+
+        [Fact]
+        public void EventsAreSentWhileClientsConnect()
+        {
+            var clients = Enumerable.Range(0, 20).Select(i => fixture.Connect()).ToList();
+            var joining = System.Threading.Tasks.Task.Run(() => Enumerable.Range(0, 20).Select(i => fixture.Connect()).ToList());
+            bool sent = true;
+            while (!joining.IsCompleted)
+            {
+                sent &= Server.SendEventRaised(TCommand.MotionDetectedEvent, Dvr, "cam1", "now");
+            }
+
+            Assert.True(sent);
+            foreach (var client in clients.Concat(joining.Result))
+            {
+                client.Dispose();
             }
         }
 
