@@ -135,7 +135,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             string systemPath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
             string sPath = string.Empty;
             sPath = string.Format("{0}\\{1}", Path.GetDirectoryName(new Uri(systemPath).LocalPath), "bin");
-            Environment.SetEnvironmentVariable("PATH", sPath, EnvironmentVariableTarget.Process);
+            Environment.SetEnvironmentVariable("PATH", sPath + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"), EnvironmentVariableTarget.Process);
             ReadAppConfig();
             this._companyName = ReadCompanyName(this._xmlConfigInfoDictionary);
             this._mappedData = "external/" + this._companyName + "/";
@@ -154,7 +154,10 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             AppLogger.Info("Info: Method: " + System.Reflection.MethodBase.GetCurrentMethod().Name, null);
             LoadWindow();
             this.btnSave.IsEnabled = false;
-            this.txtPort.Text = "443";
+            if (this._port == 0)
+            {
+                this.txtPort.Text = "443";
+            }
         }
 
         /// <summary>
@@ -415,7 +418,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                     Name = node.Attributes["Name"].Value;
                     Value = node.Attributes["Value"].Value;
                     AppLogger.Info("Info: Config Xml Values : Name: " + Name + " Value: " + Value, null);
-                    if (!this._xmlConfigInfoDictionary.ContainsValue(Value))
+                    if (!this._xmlConfigInfoDictionary.ContainsKey(Name))
                     {
                         this._xmlConfigInfoDictionary.Add(Name, Value);
                     }
@@ -471,17 +474,17 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
         /// <summary>
         /// Method for deleting duplicate situations
         /// </summary>
-        /// <returns>returns true for sucessful deletion or returns false for failure</returns>
+        /// <returns>returns true for sucessful deletion or returns false for failure or when the user declines</returns>
         private bool DeleteSituations()
         {
             AppLogger.Info("Info: Method: " + System.Reflection.MethodBase.GetCurrentMethod().Name, null);
             try
             {
-                var result = MessageBox.Show("Proceeding will delete the existing situations <external/SecurityExpert> and use this ones instead,proceed?", "Alert", MessageBoxButton.YesNo, MessageBoxImage.Question);
+                var result = MessageBox.Show("Proceeding will delete the existing situations <" + this._mappedData + "> and use this ones instead,proceed?", "Alert", MessageBoxButton.YesNo, MessageBoxImage.Question);
 
                 if (result == MessageBoxResult.Yes)
                 {
-                    var situationsList = this._vxSystem.Situations.Where(ext => ext.Type.Contains("external/SecurityExpert")).ToList();
+                    var situationsList = this._vxSystem.Situations.Where(ext => ext.Type.Contains(this._mappedData)).ToList();
                     if (situationsList.Count > 0)
                     {
                         foreach (var situation in situationsList)
@@ -493,6 +496,10 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                     {
                         AppLogger.Info("Info: No external situations to delete.", null);
                     }
+                }
+                else
+                {
+                    return false;
                 }
             }
             catch (Exception ex)
@@ -515,6 +522,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                 int index = 0;
                 this._eventBindList = this.dtgEvent.ItemsSource as List<EventBind>;
                 this._xmlMappedInfoDictionary.Clear();
+                this._isEmptyValue = true;
 
                 if (this._eventBindList.Count > 0)
                 {
@@ -594,9 +602,12 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                 var millisec1 = Environment.TickCount;
                 var timeout = TimeSpan.FromMilliseconds(1000 * Convert.ToDouble("10"));
 
-                service.Stop();
-                service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
-                AppLogger.Info("Info: VideoXpert Event Injector stopped...", null);
+                if (service.Status != ServiceControllerStatus.Stopped)
+                {
+                    service.Stop();
+                    service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    AppLogger.Info("Info: VideoXpert Event Injector stopped...", null);
+                }
 
                 // count the rest of the timeout
                 var millisec2 = Environment.TickCount;
@@ -608,6 +619,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             catch (Exception e)
             {
                 AppLogger.Error("Exception: " + e.Message, null);
+                throw;
             }
         }
 
@@ -631,7 +643,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                         AutoAcknowledge = item.Value.PropertyList.AutoAcknowledge,
                         ShouldExpandBanner = item.Value.PropertyList.ExpandBanner,
                         ShouldLog = item.Value.PropertyList.Log,
-                        Name = item.Value.MappedEventType,
+                        Name = item.Value.MappedEventName,
                         ShouldNotify = item.Value.Notify,
                         Severity = (11 - item.Value.Severity),
                         Type = item.Value.MappedEventType,

@@ -11,12 +11,6 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
     [Serializable]
     public class EventModel
     {
-        /// <summary>
-        /// Carries both XmlElement and XmlAttribute, and PropertyList is a complex type marked as
-        /// an attribute; XmlSerializer checks these mappings when it builds a serializer for this
-        /// type.
-        /// </summary>
-        [XmlElement("EventModel")]
         [XmlAttribute("Id")]
         public int Id { get; set; }
         [XmlAttribute("ExternalEvent")]
@@ -33,7 +27,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
         public bool AckNeeded { get; set; }
         [XmlAttribute("Notify")]
         public bool Notify { get; set; }
-        [XmlAttribute("PropertyList")]
+        [XmlElement("PropertyList")]
         public SituationProperties PropertyList { get; set; }
     }
 }

@@ -209,13 +209,14 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper.Utils
         /// <param name="args">Zero or more format items, as used by String.Format()</param>
         public static void DisplayError(IWin32Window owner,string format, params object[] args)
         {
-            // Same as the overload above, but the box is tied to owner.
+            // Same as the overload above, but the box is tied to owner, which rules out the
+            // desktop-only option.
             MessageBox.Show(owner,string.Format(format, args),
                               "Error",
                               MessageBoxButtons.OK,
                               MessageBoxIcon.Error,
                               MessageBoxDefaultButton.Button1,
-                              MessageBoxOptions.DefaultDesktopOnly);
+                              0);
 
             Info(string.Format(format, args));
         }
