@@ -44,6 +44,12 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.Tests
         }
 
         [Fact]
+        public void SavingTheServerValuesFailsWithoutTheServiceConfig()
+        {
+            Assert.False(main.PortAccessViewModel.SaveConfiguration());
+        }
+
+        [Fact]
         public void TheFinishTitleFollowsTheMode()
         {
             FinishViewModel page = main.FinishViewModel;

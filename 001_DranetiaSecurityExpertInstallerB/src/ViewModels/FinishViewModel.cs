@@ -124,9 +124,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         /// </summary>
         void DeleteLogs()
         {
-            // Removes this fixed folder with everything under it. A missing folder is skipped
-            // without error.
-            string path = "C:\\Program Files (x86)\\Dranetia\\Security Expert Integration";
+            // Removes this folder under Program Files (x86), or Program Files on a 32-bit system,
+            // with everything under it. A missing folder is skipped without error.
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Dranetia\\Security Expert Integration");
             if (Directory.Exists(path))
             {
                 Directory.Delete(path, true);
@@ -137,7 +137,7 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         /// </summary>
         void DeleteInstallationFolder()
         {
-            string path = "C:\\ProgramData\\Dranetia\\SecurityExpertIntegration";
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dranetia\\SecurityExpertIntegration");
             if (Directory.Exists(path))
             {
                 Directory.Delete(path, true);

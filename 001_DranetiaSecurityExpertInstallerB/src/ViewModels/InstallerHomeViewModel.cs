@@ -87,8 +87,8 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                                 Process process1 = new Process();
                                 string pdfFileName = Path.Combine(
                                         Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SecurityExpert Integration with VideoXpert _Document.pdf");
-                                var uri = new Uri(pdfFileName, UriKind.Relative);
-                                process1.StartInfo.FileName = uri.ToString();
+                                var uri = new Uri(pdfFileName, UriKind.Absolute);
+                                process1.StartInfo.FileName = uri.LocalPath;
                                 process1.Start();
                                 process1.WaitForExit();
                             }

@@ -208,7 +208,7 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
             bool succeeded = e.Status >= 0 && !Canceled;
             if (succeeded && InstallationMode == InstallationMode.Install)
             {
-                PortAccessViewModel.SaveConfiguration();
+                succeeded = PortAccessViewModel.SaveConfiguration();
             }
             if (e.Status < 0 && !Model.ErrorHandled)
             {

@@ -21,10 +21,11 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
     public class PortAccessViewModel : ViewModelBase, System.IDisposable
     {
         /// <summary>
-        /// Fixed path of the installed service's config. SaveConfiguration and SaveEndpointAddress
-        /// edit it in place, so it must already exist when they run.
+        /// Path of the installed service's config, under Program Files (x86), or Program Files on a
+        /// 32-bit system. SaveConfiguration and SaveEndpointAddress edit it in place, so it must
+        /// already exist when they run.
         /// </summary>
-        private const string _serviceAppConfigFile = "C:\\Program Files (x86)\\Dranetia\\Security Expert Integration\\DranetiaVideoComponent.exe.config";
+        private static readonly string _serviceAppConfigFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Dranetia\\Security Expert Integration\\DranetiaVideoComponent.exe.config");
         private const string _nodePath = "//system.serviceModel//client//endpoint";
         private const string _endPointAddressBegining = "http://";
         private const string _endPointAddressService = ":8030/SecurityExpertSOAPService/Service.svc";
@@ -127,9 +128,13 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                         {
                             try
                             {
-                                // The version check runs before the mode is set. Any exception
-                                // from it or from planning is only logged.
-                                CheckForPreviousInstallations();
+                                // The version check runs before the mode is set, and a higher
+                                // installed version ends the command there. Any exception from
+                                // it or from planning is only logged.
+                                if (CheckForPreviousInstallations())
+                                {
+                                    return;
+                                }
                                 InstallationMode = InstallationMode.Install;
                                 MainWindowViewModel.PlanAction(LaunchAction.Install);
                             }
@@ -221,13 +226,13 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         {
             MainWindowViewModel.Canceled = true;
         }
-        private void CheckForPreviousInstallations()
+        private bool CheckForPreviousInstallations()
         {
+            bool showmessage = false;
             var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Dranetia\\SecurityExpertVideoIntegration", true);
             if (key != null)
             {
                 var result = Convert.ToString(key.GetValue("Version"));
-                bool showmessage = false;
                 if (!string.IsNullOrEmpty(result))
                 {
                     var currentInstallerVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
@@ -257,13 +262,14 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                     {
                         MessageBoxModel mm = new MessageBoxModel();
                         // Only an Exit choice is offered. A shutdown is requested right after the
-                        // message call.
+                        // message call, and the caller plans no install.
                         mm.ShowCustomMessage("A higher version already installed.", "Exit", false, "Security Expert Video Integration", 300, null, CheckCancel);
                         this.Model.Bootstrapper.Dispatcher.InvokeShutdown();
                     }
                 }
                 key.Close();
             }
+            return showmessage;
         }
         #endregion
 
@@ -315,10 +321,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         /// <summary>
         /// Writes the login, password and site name into appSettings, then the endpoint address.
         /// The three keys must already exist: a missing key yields null, and setting its Value
-        /// throws. The empty catch then ends the method before the endpoint step, and the caller
-        /// gets no sign of the failure.
+        /// throws. Any failure, the endpoint step's included, ends the method with false.
         /// </summary>
-        public void SaveConfiguration()
+        public bool SaveConfiguration()
         {
             try
             {
@@ -340,8 +345,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
             }
             catch (Exception)
             {
+                return false;
             }
-
+            return true;
         }
         public void SaveEndpointAddress(string ipAddress)
         {
@@ -357,7 +363,7 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
 
                 System.Xml.XmlNode existingConfigNode = xmlConfigDocument.SelectSingleNode(_nodePath);
                 // With no endpoint node the file is left unchanged. If the node has no address
-                // attribute, the write throws and the catch below ends the method.
+                // attribute, the write throws and the catch below hands the failure on.
                 if (existingConfigNode != null)
                 {                    
                     string endPointAddress = string.Format("{0}{1}{2}", _endPointAddressBegining, ipAddress, _endPointAddressService);
@@ -367,6 +373,7 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
             }
             catch (Exception)
             {
+                throw;
             }
         }
         #region Private Member Variables

@@ -69,13 +69,13 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.Views
             ValidateIP(e);
         }
         /// <summary>
-        /// Only digits and '.' get through. Any other typed text is marked handled, and the TextBox
-        /// drops it.
+        /// Only digits and '.' get through, one at a time. Any other typed text, empty or longer
+        /// than one character included, is marked handled, and the TextBox drops it.
         /// </summary>
         private static void ValidateIP(TextCompositionEventArgs e)
         {
 
-            char separatorToken = Convert.ToChar(e.Text);
+            char separatorToken = e.Text.Length == 1 ? e.Text[0] : ' ';
             if (Char.IsDigit(separatorToken) || separatorToken.Equals('.'))
             {
                 e.Handled = false;
