@@ -102,7 +102,7 @@ namespace GXVideoServer
         public static string GetProductVersion()
         {
             FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-            return myFileVersionInfo.FileVersion.ToString();
+            return myFileVersionInfo.FileVersion;
         }
 
         [DllImport("user32.dll", SetLastError = true)]
@@ -149,41 +149,14 @@ namespace GXVideoServer
          * Camera event 이벤트 핸들러를 정의한다.
          */
         public delegate void DVREventHandler(object sender, CommandEventArgs e);
-        private DVREventHandler DVREventList;
-        public event DVREventHandler DVREvent
-        {
-            add
-            {
-                DVREventHandler handler = this.DVREventList;
-                DVREventHandler comparand;
-                do
-                {
-                    comparand = handler;
-                    DVREventHandler handler3 = (DVREventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DVREventHandler>(ref this.DVREventList, handler3, comparand);
-                }
-                while (handler != comparand);
-            }
-            remove
-            {
-                DVREventHandler handler = this.DVREventList;
-                DVREventHandler comparand;
-                do
-                {
-                    comparand = handler;
-                    DVREventHandler handler3 = (DVREventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DVREventHandler>(ref this.DVREventList, handler3, comparand);
-                }
-                while (handler != comparand);
-            }
-        }
+        public event DVREventHandler DVREvent;
 
         private void OnDVREvent(CommandEventArgs e)
         {
-            DVREventHandler dVREventList = this.DVREventList;
-            if (dVREventList != null)
+            DVREventHandler handler = this.DVREvent;
+            if (handler != null)
             {
-                dVREventList(this, e);
+                handler(this, e);
             }
         }
 
@@ -671,7 +644,6 @@ namespace GXVideoServer
                 {
                     s = s + "0|";
                 }
-                byte[] Succeed = Encoding.ASCII.GetBytes(s);
 
                 Send(handler, s);
             }
@@ -689,8 +661,6 @@ namespace GXVideoServer
                 string s = string.Empty;
                 s = (int)command + "|" + DvrIpaddress + "|" + strResult + "|";
 
-                Encoding.ASCII.GetBytes(s);
-
                 Send(handler, s);
             }
             catch (Exception)
@@ -707,8 +677,6 @@ namespace GXVideoServer
                 string s = string.Empty;
                 s = (int)command + "|" + DvrIpaddress + "|" + CameraName + "|" + OldHandle + "|" + NewHandle + "|";
 
-                Encoding.ASCII.GetBytes(s);
-
                 Send(handler, s);
             }
             catch (Exception)
@@ -724,8 +692,6 @@ namespace GXVideoServer
             {
                 string s = string.Empty;
                 s = (int)command + "|" + DvrIpaddress + "|" + CameraName  + "|" + CameraID + "|" + OldHandle + "|" + NewHandle + "|";
-
-                Encoding.ASCII.GetBytes(s);
 
                 Send(handler, s);
             }
@@ -882,7 +848,7 @@ namespace GXVideoServer
                     if (entry.Key == DvrIpaddress)
                     {
                         string s = string.Empty;
-                        int command = 5;
+                        int command = (int)TCommand.GetCameraList;
                         int listcount = _tempitems.Count();
                         int ncnt = 0;
                         foreach (Collection<string> temp in _tempitems)
@@ -901,8 +867,6 @@ namespace GXVideoServer
                             {
                                 s = s + item + '|';
                             }
-
-                            Encoding.ASCII.GetBytes(s);
 
                             Send(handler, s);
                         }
@@ -936,7 +900,7 @@ namespace GXVideoServer
                         foreach (KeyValuePair<string,string> item in entry.Value)
                         {
                             items.Add(item.Key, item.Value);
-                            itemcount = itemcount + item.Key.ToString().Length + item.Value.Length;
+                            itemcount = itemcount + item.Key.Length + item.Value.Length;
                             index++;
 
                             if (itemcount > 16000)
@@ -975,7 +939,7 @@ namespace GXVideoServer
                     if (entry.Key == DvrIpaddress)
                     {
                         string s = string.Empty;
-                        int command = 33;
+                        int command = (int)TCommand.GetCameraListEx;
                         int listcount = _tempitems.Count();
                         int ncnt = 0;
                         foreach (Dictionary<string, string> temp in _tempitems)
@@ -994,8 +958,6 @@ namespace GXVideoServer
                             {
                                 s = s + item.Key + "," + item.Value + '|';
                             }
-
-                            Encoding.ASCII.GetBytes(s);
 
                             Send(handler, s);
                         }
@@ -1022,8 +984,6 @@ namespace GXVideoServer
                 string s = string.Empty;
                 int command = (int)evtcmd;
                 s = command + "|" + DvrIpaddress + "|" + camera + "|" + EventTime + "|" + EventString + "|";
-
-                Encoding.ASCII.GetBytes(s);
 				
                 lock (ClientList)
                 {
@@ -1055,8 +1015,6 @@ namespace GXVideoServer
                 string s = string.Empty;
                 int command = (int)evtcmd;
                 s = command + "|" + DvrIpaddress + "|" + camera + "|" + EventTime + "|" + EventString + "|" + CameraID + "|";
-
-                Encoding.ASCII.GetBytes(s);
 
                 lock (ClientList)
                 {
