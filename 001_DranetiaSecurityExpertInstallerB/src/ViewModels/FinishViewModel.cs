@@ -96,8 +96,8 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                                         // The folders are removed before the registry entry. If
                                         // either delete throws, the rest of the try is skipped and
                                         // the registry key is left in place.
-                                        DeleteLogs();
                                         DeleteInstallationFolder();
+                                        DeleteLogs();
                                         MainWindowViewModel.DeleteRegistryKey();
                                     }
                                     catch (Exception ex)
@@ -120,9 +120,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
         }
 
         /// <summary>
-        /// Deletes the log files after uninstallation
+        /// Deletes the InstallationFolder Files after uninstallation
         /// </summary>
-        void DeleteLogs()
+        void DeleteInstallationFolder()
         {
             // Removes this folder under Program Files (x86), or Program Files on a 32-bit system,
             // with everything under it. A missing folder is skipped without error.
@@ -133,9 +133,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
             }
         }
         /// <summary>
-        /// Deletes the InstallationFolder Files after uninstallation
+        /// Deletes the log files after uninstallation
         /// </summary>
-        void DeleteInstallationFolder()
+        void DeleteLogs()
         {
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dranetia\\SecurityExpertIntegration");
             if (Directory.Exists(path))

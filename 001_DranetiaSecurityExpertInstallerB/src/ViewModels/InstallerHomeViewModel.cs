@@ -35,9 +35,9 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
 
             // LicenseTerms.txt must sit next to the UI assembly. ReadAllText throws if it is
             // missing, and then the constructor fails.
-            string _filePath = System.IO.Path.Combine(
+            string filePath = System.IO.Path.Combine(
            System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "LicenseTerms.txt");
-            LicenseText = File.ReadAllText(_filePath);
+            LicenseText = File.ReadAllText(filePath);
             _mainViewModel = mainViewModel;
         }
         #endregion
@@ -84,13 +84,13 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.ViewModels
                             {
                                 // Starts the PDF next to the assembly with its default handler.
                                 // WaitForExit blocks the calling thread until that process exits.
-                                Process process1 = new Process();
+                                Process process = new Process();
                                 string pdfFileName = Path.Combine(
                                         Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SecurityExpert Integration with VideoXpert _Document.pdf");
                                 var uri = new Uri(pdfFileName, UriKind.Absolute);
-                                process1.StartInfo.FileName = uri.LocalPath;
-                                process1.Start();
-                                process1.WaitForExit();
+                                process.StartInfo.FileName = uri.LocalPath;
+                                process.Start();
+                                process.WaitForExit();
                             }
                             catch (Exception exp)
                             {

@@ -75,8 +75,8 @@ namespace Dranetia.SecurityExpert.Installer.BootstrapperUI.Views
         private static void ValidateIP(TextCompositionEventArgs e)
         {
 
-            char separatorToken = e.Text.Length == 1 ? e.Text[0] : ' ';
-            if (Char.IsDigit(separatorToken) || separatorToken.Equals('.'))
+            char typedCharacter = e.Text.Length == 1 ? e.Text[0] : ' ';
+            if (Char.IsDigit(typedCharacter) || typedCharacter.Equals('.'))
             {
                 e.Handled = false;
                 return;
