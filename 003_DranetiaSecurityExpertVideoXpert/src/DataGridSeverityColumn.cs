@@ -15,8 +15,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             AppLogger.Info("Info: Method: " + MethodBase.GetCurrentMethod().Name);
             try
             {
-                // TryParse overwrites the initial value, so 999 is never read.
-                int result = 999;
+                int result;
                 if (!int.TryParse(e.Text, out result))
                 {
                     e.Handled = true;

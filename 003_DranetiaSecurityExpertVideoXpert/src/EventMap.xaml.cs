@@ -156,7 +156,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             this.btnSave.IsEnabled = false;
             if (this._port == 0)
             {
-                this.txtPort.Text = "443";
+                this.txtPort.Text = UtilConstants.Port;
             }
         }
 
@@ -564,9 +564,9 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
                                 {
                                     model.PropertyList.SnoozeIntervals = new List<int>();
                                     model.PropertyList.SnoozeIntervals.AddRange(new List<int>() {
-                                    Convert.ToInt32(eventBind.PropertyList.SnoozeIntervals[0]),
-                                    Convert.ToInt32(eventBind.PropertyList.SnoozeIntervals[1]), 
-                                    Convert.ToInt32(eventBind.PropertyList.SnoozeIntervals[2])});
+                                    eventBind.PropertyList.SnoozeIntervals[0],
+                                    eventBind.PropertyList.SnoozeIntervals[1], 
+                                    eventBind.PropertyList.SnoozeIntervals[2]});
                                 }
 
                                 this._xmlMappedInfoDictionary.Add(index.ToString(), model);
@@ -600,7 +600,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             {
                 var service = new ServiceController("VideoXpert Event Injector");
                 var millisec1 = Environment.TickCount;
-                var timeout = TimeSpan.FromMilliseconds(1000 * Convert.ToDouble("10"));
+                var timeout = TimeSpan.FromMilliseconds(1000 * Convert.ToDouble(UtilConstants.ServiceTimeOutSeconds));
 
                 if (service.Status != ServiceControllerStatus.Stopped)
                 {
@@ -611,7 +611,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
 
                 // count the rest of the timeout
                 var millisec2 = Environment.TickCount;
-                timeout = TimeSpan.FromMilliseconds(1000 * Convert.ToDouble("10") - (millisec2 - millisec1));
+                timeout = TimeSpan.FromMilliseconds(1000 * Convert.ToDouble(UtilConstants.ServiceTimeOutSeconds) - (millisec2 - millisec1));
                 service.Start();
                 service.WaitForStatus(ServiceControllerStatus.Running, timeout);
                 AppLogger.Info("Info: VideoXpert Event Injector started...", null);
@@ -748,9 +748,9 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             {
                 if (Validate())
                 {
-                    this._ipAddress = this.txtIpAddress.Text.ToString();
-                    this._userName = this.txtUserName.Text.ToString();
-                    this._password = this.txtPassword.Password.ToString();
+                    this._ipAddress = this.txtIpAddress.Text;
+                    this._userName = this.txtUserName.Text;
+                    this._password = this.txtPassword.Password;
                     this._port = Convert.ToInt32(this.txtPort.Text);
 
                     if (ConnectSystem() == Value.VxSuccess)
@@ -865,7 +865,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper
             this.txtIpAddress.Text = string.Empty;
             this.txtUserName.Text = string.Empty;
             this.txtPassword.Password = string.Empty;
-            this.txtPort.Text = "443";
+            this.txtPort.Text = UtilConstants.Port;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Dranetia.SecurityExpert.VideoXpertEventMapper.Utils
         /// <summary>
         /// Held as a string; callers must parse it before use.
         /// </summary>
-        public const string ServiceTimeOutMilliSeconds = "10";
+        public const string ServiceTimeOutSeconds = "10";
 
         // Configuration files
         public const string ConfigFileName = "Config";
